@@ -1,0 +1,483 @@
+using System;
+using System.Diagnostics;
+using QualeTo.Util;
+using Jalrinia;
+using Jalrinia.Data;
+using SelmeDor.Data;
+using Newtonsoft.Json;
+using Serilog;
+using MessageTran = SelmeDor.Data.MessageTran;
+
+namespace SelmeDor.ViewModel
+{
+    public class CoreViewModel
+    {
+        public Reader mReader { get; set; } = new Reader();
+
+        private static CoreViewModel viewModel;
+        public static CoreViewModel Instance { get => viewModel; set => viewModel = value; }
+
+        public Action deviceStatusAction;
+        public Action<string> errorAction;
+
+        private Fleck.WebSocketServer webSocket;
+        private Fleck.IWebSocketConnection socket;
+        private readonly object _lock = new object();
+
+        public CoreViewModel()
+        {
+            viewModel = this;
+        }
+
+        public void Start()
+        {
+            mReader.InventoryCallback += MReader_InventoryCallback;
+            ConnectDevice();
+            StartServer();
+            App.Instance.taskbarIcon.ShowBalloonTip(App.Instance.LangMap["Prompt"].ToString(), App.Instance.LangMap["ServiceRunning"].ToString(), Hardcodet.Wpf.TaskbarNotification.BalloonIcon.Info);
+        }
+
+        private void StartServer()
+        {
+            webSocket = new Fleck.WebSocketServer("ws://127.0.0.1:9090/rfidreader", true);
+            webSocket.Start(socket => OnStart(socket));
+        }
+
+        private void OnStart(Fleck.IWebSocketConnection socket)
+        {
+            socket.OnOpen = () =>
+            {
+                this.socket = socket;
+                Log.Debug($"Connected => {socket.ConnectionInfo.ClientIpAddress}:{socket.ConnectionInfo.ClientPort}");
+            };
+            socket.OnClose = () =>
+            {
+                this.socket = null;
+                Log.Debug($"Disconnected => {socket.ConnectionInfo.ClientIpAddress}:{socket.ConnectionInfo.ClientPort}");
+            };
+            socket.OnError = ex =>
+            {
+                errorAction?.Invoke(ex.Message);
+            };
+            socket.OnMessage = msg => OnRecieveMsg(msg);
+        }
+
+        private void MReader_InventoryCallback(object sender, Jalrinia.Data.InventoryCallbackEventArgs args)
+        {
+            Log.Debug(args.ToString());
+            lock (_lock)
+            {
+                if (socket != null && socket.IsAvailable)
+                {
+                    socket.Send(args.Epc);
+                }
+            }
+        }
+
+        public void ConnectDevice()
+        {
+            int cnnRes;
+            IConnectHandle handle;
+            switch (Data.SettingData.setting.ConnectType)
+            {
+                case 2:
+                    handle = new SerialPortHandle(Data.SettingData.setting.Com, 115200);
+                    break;
+                case 3:
+                    handle = new NetworkHandle(Data.SettingData.setting.IP);
+                    break;
+                default:
+                    handle = new HidHandle();
+                    break;
+            }
+            cnnRes = mReader.Connect(handle);
+            if (cnnRes == 0)
+            {
+                if (Data.SettingData.setting.AutoScan)
+                {
+                    AsyncUtil.DelayRun(() =>
+                    {
+                        mReader.StartInventory();
+                        int result;
+                        AntConfig antConfig;
+                        result = mReader.GetAntConfig(0, out antConfig);
+                        if (result == 0)
+                        {
+                            Power = antConfig.Power / 100;
+                        }
+                        Query query;
+                        result = mReader.GetQuery(out query);
+                        if (result == 0)
+                        {
+                            Session = (int)query.Session;
+                            Target = (int)query.Target;
+                        }
+                        deviceStatusAction?.Invoke();
+                    }, 3000);
+                }
+
+                int res;
+                AntConfig antConfig1;
+                res = mReader.GetAntConfig(0, out antConfig1);
+                if (res == 0)
+                {
+                    Power = antConfig1.Power / 100;
+                }
+                Query query1;
+                res = mReader.GetQuery(out query1);
+                if (res == 0)
+                {
+                    Session = (int)query1.Session;
+                    Target = (int)query1.Target;
+                }
+                deviceStatusAction?.Invoke();
+            }
+            else
+            {
+                errorAction?.Invoke(App.Instance.LangMap["ConnectFailed"].ToString());
+            }
+            Response(0, cnnRes);
+        }
+
+        public void DisconnectDevice()
+        {
+            if (mReader.IsConnected)
+            {
+                if (mReader.IsReading)
+                {
+                    mReader.StopInventory();
+                }
+                mReader.Disconnect();
+            }
+            Response(1, 0);
+            deviceStatusAction?.Invoke();
+        }
+
+        public void StartInventory()
+        {
+            int ret = -1;
+            if (mReader.IsConnected)
+            {
+                ret = mReader.StartInventory();
+                if (ret == 0)
+                {
+                    deviceStatusAction?.Invoke();
+                }
+                else
+                {
+                    errorAction?.Invoke(App.Instance.LangMap["StartFailed"].ToString());
+                }
+            }
+            Response(32, ret);
+        }
+
+        public void StartInventory2()
+        {
+            int ret = -1;
+            if (!mReader.IsConnected)
+            {
+                IConnectHandle handle;
+                switch (Data.SettingData.setting.ConnectType)
+                {
+                    case 2:
+                        handle = new SerialPortHandle(Data.SettingData.setting.Com, 115200);
+                        break;
+                    case 3:
+                        handle = new NetworkHandle(Data.SettingData.setting.IP);
+                        break;
+                    default:
+                        handle = new HidHandle();
+                        break;
+                }
+                ret = mReader.Connect(handle);
+            }
+            if (mReader.IsConnected)
+            {
+                ret = mReader.StartInventory();
+                if (ret == 0)
+                {
+                    deviceStatusAction?.Invoke();
+                }
+                else
+                {
+                    errorAction?.Invoke(App.Instance.LangMap["StartFailed"].ToString());
+                }
+            }
+            Response(34, ret);
+        }
+
+        public void StopInventory()
+        {
+            int ret = -1;
+            if (mReader.IsConnected)
+            {
+                ret = mReader.StopInventory();
+                if (ret == 0)
+                {
+                    deviceStatusAction?.Invoke();
+                }
+                else
+                {
+                    errorAction?.Invoke(App.Instance.LangMap["StopFailed"].ToString());
+                }
+            }
+            Response(33, ret);
+        }
+
+        public int Power { get; set; }
+
+        public void SetAntConfig(AntConfig config)
+        {
+            int ret = -1;
+            if (mReader.IsConnected)
+            {
+                ret = mReader.SetAntConfig(config);
+                if (ret == 0)
+                {
+                    Power = config.Power / 100;
+                }
+            }
+            if (ret != 0)
+            {
+                errorAction?.Invoke(App.Instance.LangMap["SetFailure"].ToString());
+            }
+            deviceStatusAction?.Invoke();
+            Response(3, ret);
+        }
+
+        public void GetAntConfig(int antId)
+        {
+            int ret = -1;
+            if (mReader.IsConnected)
+            {
+                AntConfig config;
+                ret = mReader.GetAntConfig(antId, out config);
+                if (ret == 0)
+                {
+                    Power = config.Power / 100;
+                    var ant = new Ant
+                    {
+                        cmd = 4,
+                        antId = antId,
+                        power = config.Power,
+                        dwelltime = config.DwellTime,
+                        cycle = config.Cycles,
+                        status = config.Enable ? 1 : 0
+                    };
+                    Response(ant);
+                    deviceStatusAction?.Invoke();
+                    return;
+                }
+            }
+            Response(4, ret);
+        }
+
+        public int Session { get; set; }
+        public int Target { get; set; }
+
+        public void SetQuery(int session, int target)
+        {
+            int ret = -1;
+            if (mReader.IsConnected)
+            {
+                ret = mReader.SetQuery(new Query() { Session = (Jalrinia.Data.Config.Session)session, Target = (Jalrinia.Data.Config.Target)target });
+                if (ret == 0)
+                {
+                    Session = session;
+                    Target = target;
+                }
+            }
+            if (ret != 0)
+            {
+                errorAction?.Invoke(App.Instance.LangMap["SetFailure"].ToString());
+            }
+            deviceStatusAction?.Invoke();
+            Response(9, ret);
+        }
+
+        public void GetQuery()
+        {
+            int ret = -1;
+            if (mReader.IsConnected)
+            {
+                Query query;
+                ret = mReader.GetQuery(out query);
+                if (ret == 0)
+                {
+                    Session = (int)query.Session;
+                    Target = (int)query.Target;
+                    var q = new QueryInfo
+                    {
+                        cmd = 10,
+                        session = Session,
+                        target = Target
+                    };
+                    Response(q);
+                    deviceStatusAction?.Invoke();
+                    return;
+                }
+            }
+            Response(10, ret);
+        }
+
+        public void SetRegion(int region)
+        {
+            int ret = -1;
+            if (mReader.IsConnected)
+            {
+                ret = mReader.SetRegion((Jalrinia.Data.Config.Region)region);
+            }
+            if (ret != 0)
+            {
+                errorAction?.Invoke(App.Instance.LangMap["SetFailure"].ToString());
+            }
+            Response(16, ret);
+        }
+
+        public void GetRegion()
+        {
+            int ret = -1;
+            Jalrinia.Data.Config.Region region = default;
+            if (mReader.IsConnected)
+            {
+                ret = mReader.GetRegion(ref region);
+                if (ret == 0)
+                {
+                    var r = string.Empty;
+                    switch (region)
+                    {
+                        case Jalrinia.Data.Config.Region.FCC:
+                            r = "FCC";
+                            break;
+                        case Jalrinia.Data.Config.Region.ETSI:
+                            r = "ETSI";
+                            break;
+                        case Jalrinia.Data.Config.Region.CHN1:
+                            r = "CHN1";
+                            break;
+                        case Jalrinia.Data.Config.Region.CHN2:
+                            r = "CHN2";
+                            break;
+                        case Jalrinia.Data.Config.Region.JPN:
+                            r = "JPN";
+                            break;
+                        default:
+                            r = region.ToString();
+                            break;
+                    }
+                    var re = new RegionInfo
+                    {
+                        cmd = 17,
+                        region = r
+                    };
+                    Response(re);
+                    return;
+                }
+            }
+            Response(17, ret);
+        }
+
+        private void OnRecieveMsg(string msg)
+        {
+            Log.Debug(msg);
+            var message = JsonConvert.DeserializeObject<MessageTran>(msg);
+            if (message != null)
+            {
+                switch (message.cmd)
+                {
+                    case "0":
+                        ConnectDevice();
+                        break;
+                    case "1":
+                        DisconnectDevice();
+                        break;
+                    case "3":
+                        var antsetting = JsonConvert.DeserializeObject<Ant>(message.@params.ToString());
+                        SetAntConfig(new AntConfig()
+                        {
+                            AntId = antsetting.antId,
+                            Power = antsetting.power,
+                            DwellTime = antsetting.dwelltime,
+                            Cycles = antsetting.cycle,
+                            Enable = antsetting.status == 1
+                        });
+                        break;
+                    case "4":
+                        var ant = JsonConvert.DeserializeObject<Ant>(message.@params.ToString());
+                        GetAntConfig(ant.antId);
+                        break;
+                    case "9":
+                        var queryInfo = JsonConvert.DeserializeObject<QueryInfo>(message.@params.ToString());
+                        SetQuery(queryInfo.session, queryInfo.target);
+                        break;
+                    case "10":
+                        GetQuery();
+                        break;
+                    case "16":
+                        var regionInfo = JsonConvert.DeserializeObject<RegionInfo>(message.@params.ToString());
+
+                        int reg = 0;
+                        switch (regionInfo.region)
+                        {
+                            case "FCC":
+                                reg = 1;
+                                break;
+                            case "ETSI":
+                                reg = 2;
+                                break;
+                            case "CHN":
+                            case "CHN1":
+                                reg = 3;
+                                break;
+                            case "CHN2":
+                                reg = 4;
+                                break;
+                            case "JPN":
+                                reg = 5;
+                                break;
+                            default:
+                                int.TryParse(regionInfo.region, out reg);
+                                break;
+                        }
+                        SetRegion(reg);
+                        break;
+                    case "17":
+                        GetRegion();
+                        break;
+                    case "32":
+                        StartInventory();
+                        break;
+                    case "34":
+                        StartInventory2();
+                        break;
+                    case "33":
+                        StopInventory();
+                        break;
+                    default:
+                        Response(Convert.ToInt32(message.cmd), -1);
+                        break;
+                }
+            }
+        }
+
+        private void Response(int cmd, int code)
+        {
+            var result = new Result() { cmd = cmd, code = code };
+            Response(result);
+            Log.Debug($"Cmd: {cmd}, Code: {code}");
+        }
+
+        private void Response(object obj)
+        {
+            var result = JsonConvert.SerializeObject(obj);
+            lock (_lock)
+            {
+                if (socket != null && socket.IsAvailable)
+                {
+                    socket.Send(result);
+                    Log.Debug(result ?? "");
+                }
+            }
+        }
+    }
+}
