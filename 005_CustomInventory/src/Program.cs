@@ -66,9 +66,9 @@ namespace CustomInventory
 				// Start custom inventory.
 				result = reader.StartCustomInventory(new CustomInventoryConfig()
 				{
-					Session = Jalrinia.Data.Config.Session.Int1,
+					Session = Jalrinia.Data.Config.Session.S1,
 					Target = Jalrinia.Data.Config.Target.A,
-					RfMode = Jalrinia.Data.Config.RFMode.FM0Tari25fd5,
+					RfMode = Jalrinia.Data.Config.RFMode.MODE_1,
 					QInit = 5, // Start q value.
 					QMax = 9, // Max q value.
 					FastId = true

@@ -9,7 +9,7 @@ namespace WriteTagBlock
         static void Main(string[] args)
         {
             int errorCode = reader.Connect(new Jalrinia.HidHandle());
-            if (errorCode != Jalrinia.Data.Config.ErrorCode.OPERATION_SUCCEED)
+            if (errorCode != Jalrinia.Data.Config.ErrorCode.SUCCESS)
             {
                 Console.WriteLine("Connect failed");
                 // Waits for Enter so the failure message stays visible before the console closes.
@@ -24,7 +24,7 @@ namespace WriteTagBlock
 
             // The tag is selected by its current EPC before writing, so the write reaches only
             // that tag.
-            reader.SetSelectMode(Jalrinia.Data.Config.Select.EPC);
+            reader.SetSelectMode(Jalrinia.Data.Config.Select.SELECT_ASSERTED);
             reader.SelectTag(new Jalrinia.Data.SelectConfig
             {
                 MemBank = Jalrinia.Data.Config.MemBank.EPC,
@@ -41,9 +41,9 @@ namespace WriteTagBlock
                 WordAddress = 2,
                 WordLength = 5,
                 Data = newEpc
-            }, ref operationTag);
+            }, out operationTag);
 
-            if (errorCode != Jalrinia.Data.Config.ErrorCode.OPERATION_SUCCEED)
+            if (errorCode != Jalrinia.Data.Config.ErrorCode.SUCCESS)
                 Console.WriteLine(Jalrinia.Data.Config.ErrorCode.GetErrorMsg(errorCode));
             else
             {

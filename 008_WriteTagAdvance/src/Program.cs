@@ -1,6 +1,7 @@
 using System;
 using Jalrinia;
 using Jalrinia.Data;
+using Config = Jalrinia.Data.Config;
 
 namespace WriteTagAdvance {
     class Program {
@@ -13,21 +14,21 @@ namespace WriteTagAdvance {
                 string tagA_epc = "0123456789ABCDEF0002";
                 string data = "0123456789ABCDEF0001";
                 OperationTag operationTag = new OperationTag();
-                reader.SetSelectMode(Config.Select.dynamic);
+                reader.SetSelectMode(Config.Select.SELECT_ASSERTED);
                 // This selection restricts the write to the tag whose EPC equals tagA_epc.
-                reader.SelectTag(new SelectConfig {MemBank = Config.MemBank.epc, Data = tagA_epc});
+                reader.SelectTag(new SelectConfig {MemBank = Config.MemBank.EPC, Data = tagA_epc});
                 // Data holds 20 hex digits, which is 80 bits or five 16-bit words, so it matches
                 // WordLength. In the EPC bank, words 0 and 1 hold the CRC and PC, so the product
                 // code starts at word 2.
                 result = reader.WriteTagAdvance(new WriteConfig {
                         Password = "00000000",
-                        MemBank = Config.MemBank.epc,
+                        MemBank = Config.MemBank.EPC,
                         WordAddress = 2,
                         WordLength = 5,
                         Data = data,
-                        WriteType = Config.WriteType.normal
+                        WriteType = Config.WriteType.WRITE_ONLY_UPDATE_NON_GS1
                     },
-                    ref operationTag);
+                    out operationTag);
                 if (result == 0) {
                     Console.WriteLine($"Write success");
                     Console.WriteLine(operationTag.ToString());

@@ -51,7 +51,7 @@ namespace ConfigSetAndGet
                     Console.WriteLine("Set Q success");
                 }
 
-                ret = reader.SetRFMode(RFMode.DenseReaderB);
+                ret = reader.SetRFMode(RFMode.MODE_102);
                 if (ret == 0)
                 {
                     Console.WriteLine("Set RF Mode success");
@@ -66,17 +66,17 @@ namespace ConfigSetAndGet
 
                 Console.WriteLine("\n\n↓↓↓↓↓↓↓↓↓↓ Param Get ↓↓↓↓↓↓↓↓↓↓");
 
-                // The value is filled through ref and printed only when the call returns 0, so the
+                // The value is filled through out and printed only when the call returns 0, so the
                 // default is never shown.
                 VersionInfo version = default(VersionInfo);
-                ret = reader.GetVersion(ref version);
+                ret = reader.GetVersion(out version);
                 if (ret == 0)
                 {
                     Console.WriteLine(version.ToString());
                 }
 
                 HardwareInfo hardware = default(HardwareInfo);
-                ret = reader.GetHardwareInfo(ref hardware);
+                ret = reader.GetHardwareInfo(out hardware);
                 if (ret == 0)
                 {
                     Console.WriteLine(hardware.ToString());
@@ -84,7 +84,7 @@ namespace ConfigSetAndGet
 
                 AntConfig ant = default(AntConfig);
                 // Only antenna 0 is read back, so the antenna 1 settings are never printed.
-                ret = reader.GetAntConfig(0, ref ant);
+                ret = reader.GetAntConfig(0, out ant);
                 if (ret == 0)
                 {
                     Console.WriteLine(ant.ToString());
@@ -92,21 +92,21 @@ namespace ConfigSetAndGet
                 
 
                 Query query = default(Query);
-                ret = reader.GetQuery(ref query);
+                ret = reader.GetQuery(out query);
                 if (ret == 0)
                 {
                     Console.WriteLine(query.ToString());
                 }
 
                 QValue q = default(QValue);
-                ret = reader.GetQ(ref q);
+                ret = reader.GetQ(out q);
                 if (ret == 0)
                 {
                     Console.WriteLine(q.ToString());
                 }
 
                 Frequency frequency = default(Frequency);
-                ret = reader.GetFrequency(ref frequency);
+                ret = reader.GetFrequency(out frequency);
                 if (ret == 0)
                 {
                     Console.WriteLine(frequency.ToString());
@@ -114,7 +114,7 @@ namespace ConfigSetAndGet
 
                 
                 bool fastid = default(bool);
-                ret = reader.GetFastId(ref fastid);
+                ret = reader.GetFastId(out fastid);
                 if (ret == 0)
                 {
                     Console.WriteLine("FastId: " + fastid.ToString());

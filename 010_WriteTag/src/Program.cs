@@ -31,7 +31,7 @@ namespace WriteTag
             var epc = "E2803821200060260438FA80";
 
             // Set select mode.
-            reader.SetSelectMode(Select.SELECT_ENABLE_INVENTORY);
+            reader.SetSelectMode(Select.SELECT_ASSERTED);
 
             // Set select config, select the tag to write.
             reader.SelectTag(new SelectConfig

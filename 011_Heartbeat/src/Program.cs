@@ -18,7 +18,7 @@ namespace Heartbeat
                 reader.HeartbeatCallback += new Jalrinia.Reader.HeartbeatHandler(Reader_HeartbeatCallback);
                 Jalrinia.Data.ModuleInfo m = new Jalrinia.Data.ModuleInfo
                 {
-                    Type = Jalrinia.Data.Config.ModuleSettingType.HeartbeatTime,
+                    Type = Jalrinia.Data.Config.ModuleSettingType.TYPE_HEARTBEAT,
                     Data = 2000,
                     Option = 1
                 };
@@ -38,7 +38,7 @@ namespace Heartbeat
                 // checked.
                 reader.SetModuleInfo(new Jalrinia.Data.ModuleInfo
                 {
-                    Type = Jalrinia.Data.Config.ModuleSettingType.HeartbeatTime,
+                    Type = Jalrinia.Data.Config.ModuleSettingType.TYPE_HEARTBEAT,
                     Option = 0
                 });
                 reader.HeartbeatCallback -= Reader_HeartbeatCallback;

@@ -18,12 +18,12 @@ namespace TriggerInventory
             Console.WriteLine("Connect success");
             // Subscribe before starting so events from the first trigger are printed.
             reader.TriggerEventCallback += Reader_TriggerEventCallback;
-            reader.TriggerInventoryCallback += Reader_TriggerInventoryCallback;
+            reader.InventoryCallback += Reader_TriggerInventoryCallback;
 
             TriggerInventoryConfig config = new TriggerInventoryConfig
             {
-               Gpi = GPI.ALL_GPI,
-               Mode = Mode.FAST_MODE,
+               Gpi = GPI.GPI_0,
+               Mode = TriggerMode.DEFAULT,
                Power = 1500,
                Data = Content.EPC_TID,
             };
@@ -58,7 +58,7 @@ namespace TriggerInventory
             // Detach handlers before Disconnect; this runs whatever the start and stop results
             // were.
             reader.TriggerEventCallback -= Reader_TriggerEventCallback;
-            reader.TriggerInventoryCallback -= Reader_TriggerInventoryCallback;
+            reader.InventoryCallback -= Reader_TriggerInventoryCallback;
             reader.Disconnect();
             Console.WriteLine("Press enter to exit.");
             Console.ReadLine();
@@ -70,7 +70,7 @@ namespace TriggerInventory
          }
       }
 
-      private static void Reader_TriggerInventoryCallback(object sender, TriggerInventoryCallbackEventArgs args)
+      private static void Reader_TriggerInventoryCallback(object sender, InventoryCallbackEventArgs args)
       {
          Console.WriteLine(args.ToString());
       }

@@ -17,36 +17,36 @@ namespace GPIOOperation
             reader.SetOriginalDataCallback((args1) => Console.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + "\tSend:\t" + Utils.BytesToHexString(args1, 0, args1.Length)), (args2) => Console.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + "\tReceive:\t" + Utils.BytesToHexString(args2, 0, args2.Length)));
             // Every call here returns 0 on success. Other codes can be turned into text with
             // ErrorCode.GetErrorMsg.
-            int ret = reader.Connect(new NetworkHandle("10.1.15.125"));
+            int ret = reader.Connect(new NetworkHandle(args.Length > 0 ? args[0] : "10.1.15.125"));
             if (ret == 0)
             {
                 Console.WriteLine("Connect success");
                 //注册gpio监听
                 reader.GpiEventCallback += Reader_GpiEventCallback;
                 //设置gpio模式
-                reader.SetGpioEx(new GpiSetting[] { GpiSetting.Both, GpiSetting.Disable }, null);
+                reader.SetGpioEx(new GpiSetting[] { GpiSetting.BOTH_EDGE_REPORT, GpiSetting.DEFAULT }, null);
 				//获取gpio电平状态
                 GpioInfo level = default(GpioInfo);
-                // level is filled through ref and printed only when the call returns 0.
-                ret = reader.GetGpiEx(GPI.GPI1, ref level);
+                // level is filled through out and printed only when the call returns 0.
+                ret = reader.GetGpiEx(GPI.GPI_1, out level);
                 if (ret == 0)
                 {
                     Console.WriteLine(level.ToString());
                 }
                 //设置gpo
-                ret = reader.SetGpoEx(GPO.GPO0, Level.High);
+                ret = reader.SetGpoEx(GPO.GPO_0, Level.HIGH);
                 if (ret == 0)
                 {
                     Console.WriteLine("Set gpo success");
                 }
-                ret = reader.SetGpoEx(GPO.GPO1, Level.High);
+                ret = reader.SetGpoEx(GPO.GPO_1, Level.HIGH);
                 if (ret == 0)
                 {
                     Console.WriteLine("Set gpo success");
                 }
 
                 //设置gpi
-                ret = reader.SetGpiEx(GPI.GPI0, GpiSetting.Both);
+                ret = reader.SetGpiEx(GPI.GPI_0, GpiSetting.BOTH_EDGE_REPORT);
                 if (ret == 0)
                 {
                     Console.WriteLine("Set gpi success");
@@ -57,7 +57,7 @@ namespace GPIOOperation
                 }
                 //读功率板信息
                 byte[] powerBoardInfo = null;
-                ret = reader.GetBoardInfoEx(0x00, ref powerBoardInfo);
+                ret = reader.GetBoardInfoEx(0x00, out powerBoardInfo);
                 if (ret == 0)
                 {
                     // Byte 3 holds the GPI count and byte 2 the GPO count. The array is only read

@@ -2,6 +2,7 @@ using System;
 
 using Jalrinia;
 using Jalrinia.Data;
+using Config = Jalrinia.Data.Config;
 
 namespace InlayRead
 {
@@ -12,13 +13,13 @@ namespace InlayRead
         static void Main(string[] args)
         {
             // Zero means success, as with StartInlayRead.
-            int result = reader.Connect(new SerialPortHandle("COM7", 115200));
+            int result = reader.Connect(new SerialHandle("COM7", 115200));
             if (result == 0)
             {
                 Console.WriteLine("Connect success");
                 // Subscribe before starting so the first readings of the run are printed.
                 reader.InventoryCallback += Reader_InventoryCallback;
-                result = reader.StartInlayRead(new InventoryConfig() { MemBank = Config.Bank.UserBank });
+                result = reader.StartInlayRead(new InventoryConfig() { MemBank = Config.Bank.USER });
                 if (result == 0)
                 {
                     Console.WriteLine("Start success");

@@ -1,6 +1,7 @@
 namespace Jalrinia
 {
     using Jalrinia.Data.Config;
+    using Config = Jalrinia.Data.Config;
     using Jalrinia.Data;
     using Jalrinia.Util;
     using System;

@@ -972,6 +972,7 @@ namespace Jalrinia {
                 if (GetHardwareInfo(out HardwareInfo info) != ErrorCode.SUCCESS) {
                     return ErrorCode.GET_PARAM_ERROR;
                 }
+                ChipType = info.Type;
             }
             if (AntCount == 0) {
                 if (GetModuleInfo(ModuleSettingType.TYPE_64ANT_FLAG, out ModuleInfo info) != ErrorCode.SUCCESS) {
@@ -1670,7 +1671,7 @@ namespace Jalrinia {
 
             DataPacket response = new DataPacket(extractData);
             switch (response.Cmd) {
-                case (int)Cmd.SINGLE_INVENTORY:
+                case (int)Cmd.CUSTOM_INVENTORY:
                 case (int)Cmd.INVENTORY:
                 ProcessInventory(response);
                 break;

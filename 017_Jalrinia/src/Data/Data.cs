@@ -564,4 +564,227 @@ namespace Jalrinia.Data
             return $"WriteConfig(Password = {Password}, MemBank = {MemBank.ToString()}, WordAddress = {WordAddress}, WordLength = {WordLength}, Data = {Data}, WriteType = {WriteType.ToString()})";
         }
     }
+
+    /// <summary>
+    /// With only Region set, the other fields go out as 0.
+    /// </summary>
+    public class Frequency
+    {
+        public Region Region { get; set; }
+
+        public int Fhss { get; set; }
+
+        public int FreqSpace { get; set; }
+
+        public int FreqCount { get; set; }
+
+        public override string ToString()
+        {
+            return $"Frequency(Region = {Region.ToString()}, Fhss = {Fhss}, FreqSpace = {FreqSpace}, FreqCount = {FreqCount})";
+        }
+    }
+
+    public class DynamicQConfig
+    {
+        public int MinCycle { get; set; }
+
+        public int MaxCycle { get; set; }
+
+        public int MinCount { get; set; }
+
+        public int MaxCount { get; set; }
+
+        public override string ToString()
+        {
+            return $"DynamicQConfig(MinCycle = {MinCycle}, MaxCycle = {MaxCycle}, MinCount = {MinCount}, MaxCount = {MaxCount})";
+        }
+    }
+
+    /// <summary>
+    /// The bank an inlay read reports beside the EPC. By default six words of the TID from word 0.
+    /// </summary>
+    public class InventoryConfig
+    {
+        public string Password { get; set; } = "00000000";
+
+        public Bank MemBank { get; set; } = Bank.TID;
+
+        public int WordAddress { get; set; }
+
+        public int WordLength { get; set; } = 6;
+
+        public override string ToString()
+        {
+            return $"InventoryConfig(Password = {Password}, MemBank = {MemBank.ToString()}, WordAddress = {WordAddress}, WordLength = {WordLength})";
+        }
+    }
+
+    public class GpiInventoryRule
+    {
+        public GPI StartGPI { get; set; } = GPI.GPI_0;
+
+        public GPI EndGPI { get; set; } = GPI.GPI_1;
+
+        public Level StartEvent { get; set; } = Level.HIGH;
+
+        public Level EndEvent { get; set; } = Level.HIGH;
+
+        public int DelayTime { get; set; }
+
+        public int WorkTime { get; set; }
+
+        public override string ToString()
+        {
+            return $"GpiInventoryRule(StartGPI = {StartGPI.ToString()}, EndGPI = {EndGPI.ToString()}, StartEvent = {StartEvent.ToString()}, EndEvent = {EndEvent.ToString()}, DelayTime = {DelayTime}, WorkTime = {WorkTime})";
+        }
+    }
+
+    /// <summary>
+    /// Power defaults to 2500 as in SearchConfig, and Action to switching the antenna and
+    /// inventorying, so setting session, target, RF mode and Q is enough to read tags.
+    /// </summary>
+    public class CustomInventoryConfig
+    {
+        public int AntId { get; set; }
+
+        public Session Session { get; set; }
+
+        public Target Target { get; set; }
+
+        public int Power { get; set; } = 2500;
+
+        public int Frequency { get; set; }
+
+        public RFMode RfMode { get; set; } = RFMode.MODE_1;
+
+        public QType QType { get; set; }
+
+        public int QInit { get; set; }
+
+        public int QMax { get; set; }
+
+        public int QMin { get; set; }
+
+        public bool FastId { get; set; }
+
+        public Operation Action { get; set; } = Operation.SWITCH_ANTENNA_AND_INVENTORY;
+
+        public int DutyCycle { get; set; }
+
+        public override string ToString()
+        {
+            return $"CustomInventoryConfig(AntId = {AntId}, Session = {Session.ToString()}, Target = {Target.ToString()}, Power = {Power}, Frequency = {Frequency}, RfMode = {RfMode.ToString()}, QType = {QType.ToString()}, QInit = {QInit}, QMax = {QMax}, QMin = {QMin}, FastId = {FastId}, Action = {Action.ToString()}, DutyCycle = {DutyCycle})";
+        }
+    }
+
+    public class HeartbeatCallbackEventArgs
+    {
+        public int Type { get; set; }
+
+        public int Data { get; set; }
+
+        public override string ToString()
+        {
+            return $"Heartbeat(Type = {Type}, Data = {Data})";
+        }
+    }
+
+    public class GpiEventCallbackEventArgs
+    {
+        public int No { get; set; }
+
+        public Event Event { get; set; }
+
+        public override string ToString()
+        {
+            return $"GpiEvent(No = {No}, Event = {Event.ToString()})";
+        }
+    }
+
+    public class GpioInfo
+    {
+        public int No { get; set; }
+
+        public Level Value { get; set; }
+
+        public GpiSetting Setting { get; set; }
+
+        public override string ToString()
+        {
+            return $"GpioInfo(No = {No}, Value = {Value.ToString()}, Setting = {Setting.ToString()})";
+        }
+    }
+
+    public class ConfigEx
+    {
+        public int Address { get; set; }
+
+        public Protocol Protocol { get; set; }
+
+        public int Data { get; set; }
+
+        public override string ToString()
+        {
+            return $"ConfigEx(Address = {Address}, Protocol = {Protocol.ToString()}, Data = {Data})";
+        }
+    }
+
+    public class BoardInfo
+    {
+        public BoardSettingType Type { get; set; }
+
+        public int Option { get; set; }
+
+        public int Data { get; set; }
+
+        public override string ToString()
+        {
+            return $"BoardInfo(Type = {Type.ToString()}, Option = {Option}, Data = {Data})";
+        }
+    }
+
+    public class CarrierWave
+    {
+        public int Ant { get; set; }
+
+        public int Power { get; set; }
+
+        public int Frequency { get; set; }
+
+        public override string ToString()
+        {
+            return $"CarrierWave(Ant = {Ant}, Power = {Power}, Frequency = {Frequency})";
+        }
+    }
+
+    public class GPOControl
+    {
+        public GPO No { get; set; }
+
+        public int WorkTime { get; set; }
+
+        public Level Level { get; set; }
+
+        public override string ToString()
+        {
+            return $"GPOControl(No = {No.ToString()}, WorkTime = {WorkTime}, Level = {Level.ToString()})";
+        }
+    }
+
+    /// <summary>
+    /// ReadTag drives its output while tags are read, NoTag while none are.
+    /// </summary>
+    public class GPOWorkModelInfo
+    {
+        public GPOWorkModel WorkModel { get; set; }
+
+        public GPOControl ReadTag { get; set; } = new GPOControl();
+
+        public GPOControl NoTag { get; set; } = new GPOControl();
+
+        public override string ToString()
+        {
+            return $"GPOWorkModelInfo(WorkModel = {WorkModel.ToString()}, ReadTag = {ReadTag}, NoTag = {NoTag})";
+        }
+    }
 }

@@ -35,7 +35,7 @@ namespace Jalrinia.Data
         /// <summary>
         /// 操作类型
         /// </summary>
-        public WriteType WriteType { set; get; } = WriteType.WRITE_ONLY;
+        public WriteType WriteType { set; get; } = WriteType.WRITE_ONLY_UPDATE_NON_GS1;
 
         /// <summary>
         /// Builds one line with every setting, the password included as stored. With the defaults

@@ -1091,4 +1091,26 @@ namespace Jalrinia.Data.Config
         /// </summary>
         MODE_TRIGGER = 0x02,
     }
+
+    /// <summary>
+    /// Fixed frame bytes.
+    /// </summary>
+    public enum BytesVal
+    {
+        /// <summary>
+        /// 包头
+        /// </summary>
+        DATA_HEAD = 0xA0
+    }
+
+    /// <summary>
+    /// Control characters in frame data.
+    /// </summary>
+    public enum ControlByte
+    {
+        /// <summary>
+        /// 文本结束
+        /// </summary>
+        ETX = 0x03
+    }
 }

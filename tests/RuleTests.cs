@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Jalrinia.Data;
+using Jalrinia.Data.Config;
+using Xunit;
+
+namespace Jalrinia.Tests
+{
+    /// <summary>
+    /// The rules and error paths that the jobs rest on.
+    /// </summary>
+    public class RuleTests
+    {
+        [Fact]
+        public void RefusesCommandsWhileDisconnected()
+        {
+            var reader = new Reader();
+            Assert.Equal(ErrorCode.DISCONNECTED, reader.GetVersion(out _));
+            Assert.Equal(ErrorCode.DISCONNECTED, reader.StartSearchTag(new SearchConfig()));
+        }
+
+        [Fact]
+        public void ReportsARefusedConnection()
+        {
+            var reader = new Reader();
+            Assert.Equal(ErrorCode.CONNECT_ERROR, reader.Connect(new NetworkHandle("127.0.0.1")));
+            Assert.False(reader.IsConnected);
+        }
+
+        [Fact]
+        public void ChecksParametersBeforeSending()
+        {
+            var reader = new Reader();
+            Assert.Equal(ErrorCode.PARAM_ERROR, reader.WriteTag(new WriteConfig { Password = "0000", Data = "0123456789ABCDEF01234567" }));
+            Assert.Equal(ErrorCode.PARAM_ERROR, reader.WriteTagAdvance(new WriteConfig { Data = "0123" }, out _));
+            Assert.Equal(ErrorCode.PARAM_ERROR, reader.WriteTagBlock(new WriteConfig { Password = "000000000", Data = "0123456789ABCDEF01234567" }, out _));
+            Assert.Equal(ErrorCode.PARAM_ERROR, reader.WriteTagForce(new WriteConfig { WordLength = 2, Data = "0123" }, out _));
+            Assert.Equal(ErrorCode.PARAM_ERROR, reader.SetBaud(9600));
+            Assert.Equal(ErrorCode.NOT_SUPPORT, reader.StartTriggerInventory(new TriggerInventoryConfig { Gpi = GPI.GPI_2 }));
+            Assert.Equal(ErrorCode.NOT_SUPPORT, reader.SetGpo(GPO.GPO_6, Level.HIGH));
+            Assert.Equal(ErrorCode.NOT_SUPPORT, reader.SetGpi(GPI.GPI_2, GpiSetting.BOTH_EDGE_REPORT));
+        }
+
+        [Fact]
+        public void PassesTheDevicesErrorCodeThrough()
+        {
+            using (var standIn = new StandIn())
+            {
+                var reader = new Reader();
+                Assert.Equal(0, reader.Connect(new NetworkHandle("127.0.0.1")));
+                var tags = StandIn.Tags;
+                Assert.Equal(0, reader.SetSelectMode(Select.SELECT_ASSERTED));
+                Assert.Equal(0, reader.SelectTag(new SelectConfig { MemBank = MemBank.EPC, Data = tags[2][0] }));
+                Assert.Equal(1211, reader.ReadTag(new ReadConfig { Password = "11111111" }, out string data));
+                Assert.Null(data);
+                Assert.Equal(0, reader.ReadTag(new ReadConfig { Password = tags[2][3], MemBank = MemBank.RESERVED, WordAddress = 0, WordLength = 4 }, out data));
+                Assert.Equal(tags[2][4] + tags[2][3], data);
+
+                Assert.Equal(0, reader.SelectTag(new SelectConfig { MemBank = MemBank.EPC, Data = "DEADBEEF" }));
+                Assert.Equal(1023, reader.ReadTag(new ReadConfig(), out _));
+                Assert.Equal(0, reader.Disconnect());
+            }
+        }
+
+        [Fact]
+        public void GuardsTheAutomatedInventories()
+        {
+            using (var standIn = new StandIn())
+            {
+                var reader = new Reader();
+                Assert.Equal(0, reader.Connect(new NetworkHandle("127.0.0.1")));
+                Assert.Equal(0, reader.StartWeakTagInventory(2500, 10));
+                Assert.Equal(ErrorCode.CONFLICT, reader.StartMultiTagInventory(2500, 10));
+                Assert.Equal(0, reader.StopWeakTagInventory());
+
+                Assert.Equal(0, reader.SetAntConfig(new AntConfig { AntId = 0, Enable = false }));
+                Assert.Equal(ErrorCode.ANT_EMPTY, reader.StartFastInventory(2500, 10));
+                Assert.False(reader.IsReading);
+                Assert.Equal(0, reader.Disconnect());
+            }
+        }
+
+        [Fact]
+        public void JoinsSplitFramesAndSkipsABadCheckByte()
+        {
+            var good = ScriptedHandle.Reply(0x02, new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 });
+            var bad = (byte[])good.Clone();
+            bad[5] = 9;
+            var handle = new ScriptedHandle(sent => sent[4] == 0x00
+                ? ScriptedHandle.Reply(0x00, new byte[] { 0 }).Select(b => new[] { b })
+                : new[] { bad.Concat(good.Take(4)).ToArray(), good.Skip(4).ToArray() });
+            var reader = new Reader();
+            Assert.Equal(0, reader.Connect(handle));
+            Assert.Equal(0, reader.GetVersion(out VersionInfo version));
+            Assert.Equal("VersionInfo(FirmwareVersion = 1.2.3, HardwareVersion = 4.5.6, SoftwareVersion = 7.8.9)", version.ToString());
+        }
+
+        [Fact]
+        public void TimesOutWhenNoReplyComes()
+        {
+            var handle = new ScriptedHandle(sent => sent[4] == 0x00 ? new[] { ScriptedHandle.Reply(0x00, new byte[] { 0 }) } : new byte[0][]);
+            var reader = new Reader { Timeout = 200 };
+            Assert.Equal(0, reader.Connect(handle));
+            Assert.Equal(ErrorCode.TIMEOUT, reader.GetVersion(out VersionInfo version));
+            Assert.Null(version);
+        }
+    }
+}
