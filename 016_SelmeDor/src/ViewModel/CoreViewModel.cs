@@ -81,7 +81,7 @@ namespace SelmeDor.ViewModel
             switch (Data.SettingData.setting.ConnectType)
             {
                 case 2:
-                    handle = new SerialPortHandle(Data.SettingData.setting.Com, 115200);
+                    handle = new SerialHandle(Data.SettingData.setting.Com, 115200);
                     break;
                 case 3:
                     handle = new NetworkHandle(Data.SettingData.setting.IP);
@@ -180,7 +180,7 @@ namespace SelmeDor.ViewModel
                 switch (Data.SettingData.setting.ConnectType)
                 {
                     case 2:
-                        handle = new SerialPortHandle(Data.SettingData.setting.Com, 115200);
+                        handle = new SerialHandle(Data.SettingData.setting.Com, 115200);
                         break;
                     case 3:
                         handle = new NetworkHandle(Data.SettingData.setting.IP);
@@ -340,25 +340,25 @@ namespace SelmeDor.ViewModel
             Jalrinia.Data.Config.Region region = default;
             if (mReader.IsConnected)
             {
-                ret = mReader.GetRegion(ref region);
+                ret = mReader.GetRegion(out region);
                 if (ret == 0)
                 {
                     var r = string.Empty;
                     switch (region)
                     {
-                        case Jalrinia.Data.Config.Region.FCC:
+                        case Jalrinia.Data.Config.Region.FREQ_FCC:
                             r = "FCC";
                             break;
-                        case Jalrinia.Data.Config.Region.ETSI:
+                        case Jalrinia.Data.Config.Region.FREQ_ETSI:
                             r = "ETSI";
                             break;
-                        case Jalrinia.Data.Config.Region.CHN1:
+                        case Jalrinia.Data.Config.Region.FREQ_CHN1:
                             r = "CHN1";
                             break;
-                        case Jalrinia.Data.Config.Region.CHN2:
+                        case Jalrinia.Data.Config.Region.FREQ_CHN2:
                             r = "CHN2";
                             break;
-                        case Jalrinia.Data.Config.Region.JPN:
+                        case Jalrinia.Data.Config.Region.FREQ_JPN:
                             r = "JPN";
                             break;
                         default:
