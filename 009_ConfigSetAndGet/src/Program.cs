@@ -66,8 +66,8 @@ namespace ConfigSetAndGet
 
                 Console.WriteLine("\n\n↓↓↓↓↓↓↓↓↓↓ Param Get ↓↓↓↓↓↓↓↓↓↓");
 
-                // The value is filled through out and printed only when the call returns 0, so the
-                // default is never shown.
+                // The value is filled as an out argument and printed only when the call returns 0, so
+                // the default is never shown.
                 VersionInfo version = default(VersionInfo);
                 ret = reader.GetVersion(out version);
                 if (ret == 0)

@@ -27,7 +27,7 @@ namespace GPIOOperation
                 reader.SetGpioEx(new GpiSetting[] { GpiSetting.BOTH_EDGE_REPORT, GpiSetting.DEFAULT }, null);
 				//获取gpio电平状态
                 GpioInfo level = default(GpioInfo);
-                // level is filled through out and printed only when the call returns 0.
+                // level is filled as an out argument and printed only when the call returns 0.
                 ret = reader.GetGpiEx(GPI.GPI_1, out level);
                 if (ret == 0)
                 {

@@ -658,7 +658,7 @@ namespace Jalrinia {
                 byte[] data = response.AryData;
                 mode = (RFMode)Utils.BytesToInt16(data, 1);
                 type = (ChipType)data[0];
-                // Only this overload caches the chip type that ExecLoop uses to pick an RF mode.
+                // Caches the chip type for ExecLoop, as Prepare does from the hardware info.
                 ChipType = type; 
             }
             return res;

@@ -1,11 +1,11 @@
 // Stand-in for the Fleck package, which NuGet does not serve here: the WebSocket server members
-// that 016_SelmeDor calls, with the work done by System.Net.HttpListener's WebSockets.
+// that 016_SelmeDor calls, with the work handed on to WebSocketSharp-netstandard's server, which
+// listens on a plain TCP socket.
 using System;
 using System.Net;
-using System.Net.WebSockets;
-using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
+using WebSocketSharp;
+using WebSocketSharp.Server;
 
 namespace Fleck
 {
@@ -34,118 +34,84 @@ namespace Fleck
     }
 
     /// <summary>
-    /// Serves WebSocket clients at a ws:// location; each connection is handed to the start
-    /// action for its handlers before it opens.
+    /// Serves WebSocket clients at a ws:// location: it listens on the location's host and port
+    /// and serves its path; each connection is handed to the start action for its handlers
+    /// before it opens.
     /// </summary>
     public class WebSocketServer
     {
-        private readonly HttpListener listener = new HttpListener();
+        private readonly WebSocketSharp.Server.WebSocketServer server;
+        private readonly string path;
 
         /// <summary>
-        /// supportDualStack is kept for the callers: HttpListener listens as its prefix says.
+        /// supportDualStack is kept for the callers: the server listens on the location's host.
         /// </summary>
         public WebSocketServer(string location, bool supportDualStack = true)
         {
             var uri = new Uri(location);
-            listener.Prefixes.Add($"http://{uri.Host}:{uri.Port}{uri.AbsolutePath.TrimEnd('/')}/");
+            server = new WebSocketSharp.Server.WebSocketServer(uri.GetLeftPart(UriPartial.Authority));
+            path = uri.AbsolutePath;
         }
 
         public void Start(Action<IWebSocketConnection> config)
         {
-            listener.Start();
-            Task.Run(async () =>
-            {
-                while (listener.IsListening)
-                {
-                    HttpListenerContext context;
-                    try
-                    {
-                        context = await listener.GetContextAsync();
-                    }
-                    catch (Exception)
-                    {
-                        return;
-                    }
-                    if (!context.Request.IsWebSocketRequest)
-                    {
-                        context.Response.StatusCode = 400;
-                        context.Response.Close();
-                        continue;
-                    }
-                    var connection = new Connection(context.Request.RemoteEndPoint);
-                    config(connection);
-                    _ = connection.Run(context);
-                }
-            });
+            server.AddWebSocketService<Session>(path, session => config(session.Connection));
+            server.Start();
         }
 
         private class Connection : IWebSocketConnection, IWebSocketConnectionInfo
         {
-            private readonly SemaphoreSlim sending = new SemaphoreSlim(1);
-            private WebSocket socket;
-
-            public Connection(IPEndPoint remote)
+            public Connection(Session behavior)
             {
-                ClientIpAddress = remote.Address.ToString();
-                ClientPort = remote.Port;
+                Behavior = behavior;
             }
 
+            public Session Behavior { get; }
             public Action OnOpen { get; set; } = () => { };
             public Action OnClose { get; set; } = () => { };
             public Action<Exception> OnError { get; set; } = e => { };
             public Action<string> OnMessage { get; set; } = m => { };
-            public string ClientIpAddress { get; }
-            public int ClientPort { get; }
+            public IPEndPoint Client { get; set; }
+            public string ClientIpAddress => Client.Address.ToString();
+            public int ClientPort => Client.Port;
             public IWebSocketConnectionInfo ConnectionInfo => this;
-            public bool IsAvailable => socket != null && socket.State == WebSocketState.Open;
+            public bool IsAvailable => Behavior.State == WebSocketState.Open;
 
-            public async Task Run(HttpListenerContext context)
+            public Task Send(string message)
             {
-                try
-                {
-                    socket = (await context.AcceptWebSocketAsync(null)).WebSocket;
-                    OnOpen();
-                    var buffer = new byte[4096];
-                    var message = new StringBuilder();
-                    while (socket.State == WebSocketState.Open)
-                    {
-                        var result = await socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
-                        if (result.MessageType == WebSocketMessageType.Close)
-                        {
-                            await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
-                            break;
-                        }
-                        message.Append(Encoding.UTF8.GetString(buffer, 0, result.Count));
-                        if (result.EndOfMessage)
-                        {
-                            OnMessage(message.ToString());
-                            message.Clear();
-                        }
-                    }
-                }
-                catch (Exception ex)
-                {
-                    OnError(ex);
-                }
-                OnClose();
+                Behavior.Context.WebSocket.Send(message);
+                return Task.CompletedTask;
+            }
+        }
+
+        /// <summary>
+        /// The server's session for one connection: passes its events on to the connection's
+        /// handlers.
+        /// </summary>
+        private class Session : WebSocketBehavior
+        {
+            public Session()
+            {
+                Connection = new Connection(this);
             }
 
-            public async Task Send(string message)
+            public Connection Connection { get; }
+
+            /// <summary>
+            /// Keeps the client's end point while the connection is open: the context drops it
+            /// when the connection closes.
+            /// </summary>
+            protected override void OnOpen()
             {
-                await sending.WaitAsync();
-                try
-                {
-                    await socket.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(message)), WebSocketMessageType.Text, true, CancellationToken.None);
-                }
-                catch (Exception ex)
-                {
-                    OnError(ex);
-                }
-                finally
-                {
-                    sending.Release();
-                }
+                Connection.Client = Context.UserEndPoint;
+                Connection.OnOpen();
             }
+
+            protected override void OnClose(CloseEventArgs e) => Connection.OnClose();
+
+            protected override void OnError(ErrorEventArgs e) => Connection.OnError(e.Exception ?? new Exception(e.Message));
+
+            protected override void OnMessage(MessageEventArgs e) => Connection.OnMessage(e.Data);
         }
     }
 }
