@@ -53,9 +53,12 @@ namespace Jalrinia.Tests
             Assert.True(example.WaitFor("Press enter to exit."), example.Output);
             string output = Finish(example);
             var tag = StandIn.Tags[0];
-            Assert.Contains($"EPC = {tag[0]}", output);
-            Assert.Contains($"EPC = {tag[0].Substring(0, 4)}", output);
-            Assert.Contains($"TID = {tag[1]}", output);
+            var lines = output.Split('\n');
+            // The whole EPC, one word, four words from word 2 (the EPC after CRC and PC), the TID.
+            Assert.Contains($"EPC = {tag[0]}", lines);
+            Assert.Contains($"EPC = {tag[0].Substring(0, 4)}", lines);
+            Assert.Contains($"EPC = {tag[0].Substring(0, 16)}", lines);
+            Assert.Contains($"TID = {tag[1]}", lines);
         }
 
         [Fact]

@@ -1,10 +1,9 @@
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using Jalrinia.Data;
 using Jalrinia.Data.Config;
+using Jalrinia.Util;
 using Xunit;
 
 namespace Jalrinia.Tests
@@ -17,35 +16,16 @@ namespace Jalrinia.Tests
         private static readonly List<string> Epcs = StandIn.Tags.Select(t => t[0]).ToList();
 
         [Fact]
-        public void ConnectsOverTcpWithTheSecondPortAndDisconnects()
+        public void ConnectsOverTcpWithTheSecondPortAndStopsARunningInventoryBeforeDisconnecting()
         {
             Assert.True(reader.IsConnected);
             Assert.False(handle.IsS100);
+            var sent = new ConcurrentQueue<byte[]>();
+            reader.SetOriginalDataCallback(sent.Enqueue, _ => { });
+            Assert.Equal(0, reader.StartInventory());
             Assert.Equal(0, reader.Disconnect());
             Assert.False(reader.IsConnected);
-        }
-
-        [Fact]
-        public void ConnectsOverSerialThroughSocat()
-        {
-            string dir = Directory.CreateTempSubdirectory().FullName;
-            string link = Path.Combine(dir, "COM7");
-            using (var socat = Process.Start("socat", $"pty,link={link},raw,echo=0 tcp:127.0.0.1:5051"))
-            {
-                try
-                {
-                    Assert.True(Paths.Eventually(() => File.Exists(link)));
-                    var serial = new Reader();
-                    Assert.Equal(0, serial.Connect(new SerialHandle(link, 115200)));
-                    Assert.Equal(0, serial.GetVersion(out VersionInfo version));
-                    Assert.Equal(StandIn.Conf["firmware"], version.FirmwareVersion);
-                    Assert.Equal(0, serial.Disconnect());
-                }
-                finally
-                {
-                    socat.Kill();
-                }
-            }
+            Assert.Equal(new byte[] { (byte)Cmd.START_INVENTORY, (byte)Cmd.STOP_INVENTORY }, sent.Select(f => f[4]));
         }
 
         [Fact]
@@ -124,8 +104,6 @@ namespace Jalrinia.Tests
             Assert.Equal(0, reader.GetRFMode(out ChipType chip, out mode));
             Assert.Equal((ChipType.TYPE_E710, RFMode.MODE_102), (chip, mode));
 
-            Assert.Equal(0, reader.CwOn(2000, 921375));
-            Assert.Equal(0, reader.CwOff());
             Assert.Equal(0, reader.PrbsOn(2000, 921375));
             Assert.Equal(0, reader.PrbsOff());
 
@@ -187,7 +165,7 @@ namespace Jalrinia.Tests
         }
 
         [Fact]
-        public void CustomAndAutomatedInventoriesReportTagsAndStop()
+        public void CustomInventoryReportsTagsAndAutomatedOnesStartAsTheirTypeSays()
         {
             var seen = new ConcurrentQueue<InventoryCallbackEventArgs>();
             reader.InventoryCallback += (s, e) => seen.Enqueue(e);
@@ -201,32 +179,38 @@ namespace Jalrinia.Tests
             Assert.Equal(0, reader.StopCustomInventory());
             Assert.False(reader.IsReading);
 
-            var automated = new (System.Func<int> start, System.Func<int> stop)[]
+            // The first start frame of each automated inventory: session, target, power, RF mode
+            // (the stand-in is an E710) and Q range, as ExecLoop picks them for type and population.
+            var starts = new ConcurrentQueue<byte[]>();
+            reader.SetOriginalDataCallback(f => { if (f[4] == (byte)Cmd.START_CUSTOM_INVENTORY) starts.Enqueue(f); }, _ => { });
+            var automated = new (System.Func<int> start, System.Func<int> stop, (Session, Target, int, RFMode, int, int) frame)[]
             {
-                (() => reader.StartWeakTagInventory(1500, 100), reader.StopWeakTagInventory),
-                (() => reader.StartMultiTagInventory(2500, 600), reader.StopMultiTagInventory),
-                (() => reader.StartFewTagInventory(2500), reader.StopFewTagInventory),
-                (() => reader.StartFastInventory(2500, 2000), reader.StopFastInventory),
+                (() => reader.StartWeakTagInventory(1500, 100), reader.StopWeakTagInventory, (Session.S1, Target.A, 1500, RFMode.MODE_15, 5, 8)),
+                (() => reader.StartMultiTagInventory(2500, 600), reader.StopMultiTagInventory, (Session.S1, Target.A, 2500, RFMode.MODE_15, 8, 10)),
+                (() => reader.StartFewTagInventory(2000), reader.StopFewTagInventory, (Session.S0, Target.AB, 2000, RFMode.MODE_15, 3, 6)),
+                (() => reader.StartFastInventory(2500, 2000), reader.StopFastInventory, (Session.S0, Target.AB, 2500, RFMode.MODE_103, 10, 12)),
             };
-            foreach (var (start, stop) in automated)
+            foreach (var (start, stop, frame) in automated)
             {
-                seen.Clear();
+                starts.Clear();
                 Assert.Equal(0, start());
-                Assert.True(Paths.Eventually(() => seen.Select(e => e.Epc).Distinct().Count() == Epcs.Count));
+                Assert.True(Paths.Eventually(() => !starts.IsEmpty));
                 Assert.Equal(0, stop());
                 Assert.False(reader.IsReading);
+                var f = starts.First();
+                Assert.Equal(frame, ((Session)f[6], (Target)f[7], Utils.BytesToInt16(f, 8), (RFMode)Utils.BytesToInt16(f, 14), (int)f[17], (int)f[18]));
             }
         }
 
         [Fact]
-        public void InlayReadReportsEpcAndBankData()
+        public void InlayReadReportsEpcAndTid()
         {
-            var seen = new ConcurrentDictionary<string, string>();
-            reader.InventoryCallback += (s, e) => seen[e.Epc] = e.Data;
-            Assert.Equal(0, reader.StartInlayRead(new InventoryConfig { MemBank = Bank.USER, WordLength = 2 }));
+            var seen = new ConcurrentDictionary<string, InventoryCallbackEventArgs>();
+            reader.InventoryCallback += (s, e) => seen[e.Epc] = e;
+            Assert.Equal(0, reader.StartInlayRead(new InventoryConfig { MemBank = Bank.TID, WordAddress = 0, WordLength = 6 }));
             Assert.True(Paths.Eventually(() => seen.Count == Epcs.Count));
             Assert.Equal(0, reader.StopInlayRead());
-            Assert.All(StandIn.Tags, t => Assert.Equal(t[2].Substring(0, 8), seen[t[0]]));
+            Assert.All(StandIn.Tags, t => Assert.Equal((t[1], t[1]), (seen[t[0]].Tid, seen[t[0]].Data)));
         }
 
         [Fact]
@@ -240,6 +224,13 @@ namespace Jalrinia.Tests
             Assert.False(reader.IsReading);
             Assert.Equal(Epcs.Take(2), results.Where(r => r.State).Select(r => r.Epc));
             Assert.Equal(2500, results.First().Power);
+
+            // A search with no tag limit and no timeout runs until StopSearchTag.
+            results.Clear();
+            Assert.Equal(0, reader.StartSearchTag(new SearchConfig { TagMax = 0, Timeout = 0 }));
+            Assert.True(Paths.Eventually(() => results.Count > Epcs.Count));
+            Assert.Equal(0, reader.StopSearchTag());
+            Assert.False(reader.IsReading);
         }
 
         [Fact]

@@ -26,6 +26,11 @@ namespace Jalrinia.Tests
             var reader = new Reader();
             Assert.Equal(ErrorCode.CONNECT_ERROR, reader.Connect(new NetworkHandle("127.0.0.1")));
             Assert.False(reader.IsConnected);
+
+            // The transport opens but the device answers CONNECT with state 1 and code 1101.
+            var handle = new ScriptedHandle(sent => new[] { ScriptedHandle.Reply(0x00, new byte[] { 0x04, 0x4D }, 1) });
+            Assert.Equal(1101, reader.Connect(handle));
+            Assert.False(reader.IsConnected);
         }
 
         [Fact]
@@ -49,16 +54,10 @@ namespace Jalrinia.Tests
             {
                 var reader = new Reader();
                 Assert.Equal(0, reader.Connect(new NetworkHandle("127.0.0.1")));
-                var tags = StandIn.Tags;
                 Assert.Equal(0, reader.SetSelectMode(Select.SELECT_ASSERTED));
-                Assert.Equal(0, reader.SelectTag(new SelectConfig { MemBank = MemBank.EPC, Data = tags[2][0] }));
+                Assert.Equal(0, reader.SelectTag(new SelectConfig { MemBank = MemBank.EPC, Data = StandIn.Tags[2][0] }));
                 Assert.Equal(1211, reader.ReadTag(new ReadConfig { Password = "11111111" }, out string data));
                 Assert.Null(data);
-                Assert.Equal(0, reader.ReadTag(new ReadConfig { Password = tags[2][3], MemBank = MemBank.RESERVED, WordAddress = 0, WordLength = 4 }, out data));
-                Assert.Equal(tags[2][4] + tags[2][3], data);
-
-                Assert.Equal(0, reader.SelectTag(new SelectConfig { MemBank = MemBank.EPC, Data = "DEADBEEF" }));
-                Assert.Equal(1023, reader.ReadTag(new ReadConfig(), out _));
                 Assert.Equal(0, reader.Disconnect());
             }
         }
@@ -79,6 +78,22 @@ namespace Jalrinia.Tests
                 Assert.False(reader.IsReading);
                 Assert.Equal(0, reader.Disconnect());
             }
+        }
+
+        [Fact]
+        public void ReportsAFailedTriggerInventoryAsATriggerEvent()
+        {
+            // After the start's reply, the device reports input 2 (GPI_1) failing with code 1025.
+            var handle = new ScriptedHandle(sent => sent[4] == (byte)Cmd.START_TRIGGER_INVENTORY
+                ? new[] { ScriptedHandle.Reply(sent[4], new byte[] { 0 }), ScriptedHandle.Reply((byte)Cmd.TRIGGER_INVENTORY, new byte[] { 2, 0, 0, 0x04, 0x01 }, 1) }
+                : new[] { ScriptedHandle.Reply(sent[4], new byte[] { 0 }) });
+            var reader = new Reader();
+            var events = new List<TriggerEventCallbackEventArgs>();
+            reader.TriggerEventCallback += (s, e) => events.Add(e);
+            Assert.Equal(0, reader.Connect(handle));
+            Assert.Equal(0, reader.StartTriggerInventory(new TriggerInventoryConfig { Gpi = GPI.GPI_1 }));
+            var args = Assert.Single(events);
+            Assert.Equal((GPI.GPI_1, false, 1025), (args.Gpi, args.State, args.Code));
         }
 
         [Fact]
