@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
 using Jalrinia.Data;
 using Jalrinia.Data.Config;
 using Xunit;
@@ -68,10 +70,22 @@ namespace Jalrinia.Tests
             using (var standIn = new StandIn())
             {
                 var reader = new Reader();
+                var rounds = 0;
+                reader.SetOriginalDataCallback(f => { if (f[4] == (byte)Cmd.START_CUSTOM_INVENTORY) Interlocked.Increment(ref rounds); }, _ => { });
                 Assert.Equal(0, reader.Connect(new NetworkHandle("127.0.0.1")));
+                Assert.Equal(0, reader.SetAntConfig(new AntConfig { AntId = 0, Power = 2500, DwellTime = 100, Enable = true }));
                 Assert.Equal(0, reader.StartWeakTagInventory(2500, 10));
                 Assert.Equal(ErrorCode.CONFLICT, reader.StartMultiTagInventory(2500, 10));
-                Assert.Equal(0, reader.StopWeakTagInventory());
+                // The refused start leaves the running one going.
+                var before = rounds;
+                Assert.True(Paths.Eventually(() => rounds >= before + 2));
+
+                // A disconnect ends the running one, so after a reconnect another one starts.
+                Assert.Equal(0, reader.Disconnect());
+                Assert.False(reader.IsReading);
+                Assert.Equal(0, reader.Connect(new NetworkHandle("127.0.0.1")));
+                Assert.Equal(0, reader.StartMultiTagInventory(2500, 10));
+                Assert.Equal(0, reader.StopMultiTagInventory());
 
                 Assert.Equal(0, reader.SetAntConfig(new AntConfig { AntId = 0, Enable = false }));
                 Assert.Equal(ErrorCode.ANT_EMPTY, reader.StartFastInventory(2500, 10));
@@ -109,6 +123,14 @@ namespace Jalrinia.Tests
             Assert.Equal(0, reader.Connect(handle));
             Assert.Equal(0, reader.GetVersion(out VersionInfo version));
             Assert.Equal("VersionInfo(FirmwareVersion = 1.2.3, HardwareVersion = 4.5.6, SoftwareVersion = 7.8.9)", version.ToString());
+        }
+
+        [Fact]
+        public void LaysOutTheHidCapsAsHidPGetCapsWritesThem()
+        {
+            // 64 bytes: two usages and three report lengths, 17 reserved words, then ten counts from byte 44.
+            Assert.Equal(64, Marshal.SizeOf<HIDP_CAPS>());
+            Assert.Equal(44, (int)Marshal.OffsetOf<HIDP_CAPS>(nameof(HIDP_CAPS.NumberLinkCollectionNodes)));
         }
 
         [Fact]

@@ -20,6 +20,7 @@ namespace Jalrinia
         public ushort UsagePage;
         public ushort InputReportByteLength;
         public ushort OutputReportByteLength;
+        public ushort FeatureReportByteLength;
         /// <summary>
         /// The field order and the 17-element Reserved array keep the layout aligned with the
         /// native HIDP_CAPS, so the fields after it land at the right offsets.

@@ -89,7 +89,8 @@ namespace Jalrinia
                 socket.Connect(point);
 
 
-                thread1 = new Thread(ReadData1);
+                // Background threads, so that a program that ends without disconnecting can exit.
+                thread1 = new Thread(ReadData1) { IsBackground = true };
                 thread1.Start();
 
 
@@ -99,8 +100,8 @@ namespace Jalrinia
                     // instead of failing Connect.
                     socketEx.Connect(pointEx);
 
-                    thread1 = new Thread(ReadData2);
-                    thread1.Start();
+                    thread2 = new Thread(ReadData2) { IsBackground = true };
+                    thread2.Start();
 
                     // The probe goes out while IsConnected is still false and IsS100 is still
                     // false. SendData therefore routes command 0x41 to the second port, and
@@ -179,15 +180,10 @@ namespace Jalrinia
         {
             IsConnected = false;
             // Closing the sockets makes the blocking Receive in the reader threads fail or return
-            // 0, which ends their loops.
-            if (socket.Connected)
-            {
-                socket.Close();
-            }
-            if (socketEx.Connected)
-            {
-                socketEx.Close();
-            }
+            // 0, which ends their loops. A socket that never connected or lost its connection is
+            // closed too, so that its handle is released.
+            socket.Close();
+            socketEx.Close();
         }
         /// <summary>
         /// 讀取數據

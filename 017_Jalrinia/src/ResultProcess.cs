@@ -189,29 +189,28 @@ namespace Jalrinia {
         /// <returns>错误码</returns>
         public int Disconnect() {
             int res = ErrorCode.SUCCESS;
-            // A running read mode is stopped first. Custom inventory is checked first because the
-            // automated loops run on it. If the stop fails, the connection stays open and that
-            // error is returned.
+            // A running read mode is stopped first, by its own stop, which clears its flags.
+            // Custom inventory is checked first because the automated loops run on it, and their
+            // stop ends the loop too. If the stop fails, the connection stays open and that error
+            // is returned.
             if (IsReading) {
                 if (IsCustomInventory) {
-                    res = ProcessCmd(Cmd.STOP_CUSTOM_INVENTORY);
+                    res = StopSpecialTagInventory();
                 }
                 else if (IsInlayRead) {
-                    res = ProcessCmd(Cmd.STOP_INLAY_READ);
+                    res = StopInlayRead();
                 }
                 else if (IsTriggerInventory) {
-                    res = ProcessCmd(Cmd.STOP_TRIGGER_INVENTORY);
+                    res = StopTriggerInventory();
                 }
                 else if (IsSearchTag) {
-                    res = ProcessCmd(Cmd.STOP_SEARCH_TAG);
+                    res = StopSearchTag();
                 }
                 else {
-                    res = ProcessCmd(Cmd.STOP_INVENTORY);
+                    res = StopInventory();
                 }
             }
             if (res == ErrorCode.SUCCESS) {
-                // Clearing the queue discards the stop command's reply, which was left there by
-                // ProcessCmd.
                 Responses.Clear();
                 if (Handle != null) {
                     Handle.Disonnect();
@@ -898,11 +897,12 @@ namespace Jalrinia {
             type = InventoryType.WEAK;
             int res = Prepare(power, population);
             if (res != ErrorCode.SUCCESS) {
-                // Clearing allowStart on failure lets a later start pass the guard in Prepare.
-                allowStart = false;
+                // Clearing allowStart on failure lets a later start pass the guard in Prepare; a
+                // CONFLICT leaves it to the inventory that is running.
+                if (res != ErrorCode.CONFLICT) allowStart = false;
                 return res;
             }
-            new Thread(ExecLoop).Start();
+            (loop = new Thread(ExecLoop) { IsBackground = true }).Start();
             return ErrorCode.SUCCESS;
         }
 
@@ -911,10 +911,12 @@ namespace Jalrinia {
         /// </summary>
         /// <returns>错误码</returns>
         public int StopSpecialTagInventory() {
-            // Clearing allowStart and signalling _stopEvent wakes ExecLoop out of its dwell wait
-            // so it stops starting new rounds; the round already running on the device is then
-            // stopped.
-            allowStart = false;
+            // Clearing allowStart under the command lock and signalling _stopEvent wakes ExecLoop
+            // out of its dwell wait and stops it starting new rounds; the round already running
+            // on the device is then stopped.
+            lock (_lock) {
+                allowStart = false;
+            }
             _stopEvent.Set();
             return StopCustomInventory();
         }
@@ -928,10 +930,10 @@ namespace Jalrinia {
             type = InventoryType.MULTI;
             int res = Prepare(power, population);
             if (res != ErrorCode.SUCCESS) {
-                allowStart = false;
+                if (res != ErrorCode.CONFLICT) allowStart = false;
                 return res;
             }
-            new Thread(ExecLoop).Start();
+            (loop = new Thread(ExecLoop) { IsBackground = true }).Start();
             return ErrorCode.SUCCESS;
         }
 
@@ -944,20 +946,20 @@ namespace Jalrinia {
             type = InventoryType.FAST;
             int res = Prepare(power, population);
             if (res != ErrorCode.SUCCESS) {
-                allowStart = false;
+                if (res != ErrorCode.CONFLICT) allowStart = false;
                 return res;
             }
-            new Thread(ExecLoop).Start();
+            (loop = new Thread(ExecLoop) { IsBackground = true }).Start();
             return ErrorCode.SUCCESS;
         }
         public int StartFewTagInventory(int power) {
             type = InventoryType.FEW;
             int res = Prepare(power);
             if (res != ErrorCode.SUCCESS) {
-                allowStart = false;
+                if (res != ErrorCode.CONFLICT) allowStart = false;
                 return res;
             }
-            new Thread(ExecLoop).Start();
+            (loop = new Thread(ExecLoop) { IsBackground = true }).Start();
             return ErrorCode.SUCCESS;
         }
 
@@ -967,6 +969,10 @@ namespace Jalrinia {
         /// </summary>
         private int Prepare(int power, int population=0) {
             if (allowStart) return ErrorCode.CONFLICT;
+            // A stopped loop ends before a new one starts, and a stop it did not take is not left
+            // for the new one.
+            loop?.Join();
+            _stopEvent.Reset();
             allowStart = true;
             if (ChipType == ChipType.TYPE_UNKNOWN) {
                 if (GetHardwareInfo(out HardwareInfo info) != ErrorCode.SUCCESS) {
@@ -1022,6 +1028,11 @@ namespace Jalrinia {
         }
         int power;
         int population;
+        /// <summary>
+        /// The thread of the last automated inventory's ExecLoop: a background one, so that a
+        /// program that ends without stopping it can exit.
+        /// </summary>
+        private Thread loop;
 
         /// <summary>
         /// Runs on its own thread until allowStart is cleared, the connection drops or _stopEvent
@@ -1103,7 +1114,11 @@ namespace Jalrinia {
                         FastId = FastId == 1,
                         Frequency = aryFreq[rand.Next(aryFreq.Length)]
                     };
-                    StartCustomInventory(config);
+                    // Checked under the command lock, so no round starts after a stop.
+                    lock (_lock) {
+                        if (!allowStart) return;
+                        StartCustomInventory(config);
+                    }
 
                     // Waits the antenna's dwell time less 20 ms, never below zero; e.g. DwellTime
                     // 200 waits 180 ms. A set _stopEvent ends the thread at once.
