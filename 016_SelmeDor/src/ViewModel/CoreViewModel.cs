@@ -47,12 +47,23 @@ namespace SelmeDor.ViewModel
         {
             socket.OnOpen = () =>
             {
-                this.socket = socket;
+                lock (_lock)
+                {
+                    this.socket = socket;
+                }
                 Log.Debug($"Connected => {socket.ConnectionInfo.ClientIpAddress}:{socket.ConnectionInfo.ClientPort}");
             };
             socket.OnClose = () =>
             {
-                this.socket = null;
+                lock (_lock)
+                {
+                    // A reloaded page opens its new connection before the old one closes, so only
+                    // the connection that is still the current one is let go.
+                    if (this.socket == socket)
+                    {
+                        this.socket = null;
+                    }
+                }
                 Log.Debug($"Disconnected => {socket.ConnectionInfo.ClientIpAddress}:{socket.ConnectionInfo.ClientPort}");
             };
             socket.OnError = ex =>
@@ -392,7 +403,8 @@ namespace SelmeDor.ViewModel
                         DisconnectDevice();
                         break;
                     case "3":
-                        var antsetting = JsonConvert.DeserializeObject<Ant>(message.@params.ToString());
+                        var antsetting = Params<Ant>(message);
+                        if (antsetting == null) goto default;
                         SetAntConfig(new AntConfig()
                         {
                             AntId = antsetting.antId,
@@ -403,18 +415,21 @@ namespace SelmeDor.ViewModel
                         });
                         break;
                     case "4":
-                        var ant = JsonConvert.DeserializeObject<Ant>(message.@params.ToString());
+                        var ant = Params<Ant>(message);
+                        if (ant == null) goto default;
                         GetAntConfig(ant.antId);
                         break;
                     case "9":
-                        var queryInfo = JsonConvert.DeserializeObject<QueryInfo>(message.@params.ToString());
+                        var queryInfo = Params<QueryInfo>(message);
+                        if (queryInfo == null) goto default;
                         SetQuery(queryInfo.session, queryInfo.target);
                         break;
                     case "10":
                         GetQuery();
                         break;
                     case "16":
-                        var regionInfo = JsonConvert.DeserializeObject<RegionInfo>(message.@params.ToString());
+                        var regionInfo = Params<RegionInfo>(message);
+                        if (regionInfo == null) goto default;
 
                         int reg = 0;
                         switch (regionInfo.region)
@@ -454,9 +469,26 @@ namespace SelmeDor.ViewModel
                         StopInventory();
                         break;
                     default:
-                        Response(Convert.ToInt32(message.cmd), -1);
+                        // An unknown command, or one whose parameters are missing or malformed, is
+                        // answered with code -1, under cmd -1 when the command is no number.
+                        Response(int.TryParse(message.cmd, out int cmd) ? cmd : -1, -1);
                         break;
                 }
+            }
+        }
+
+        /// <summary>
+        /// The command's parameters, or null when it has none or they are not that object.
+        /// </summary>
+        private static T Params<T>(MessageTran message) where T : class
+        {
+            try
+            {
+                return message.@params == null ? null : JsonConvert.DeserializeObject<T>(message.@params.ToString());
+            }
+            catch (JsonException)
+            {
+                return null;
             }
         }
 

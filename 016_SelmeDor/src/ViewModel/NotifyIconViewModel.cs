@@ -53,13 +53,8 @@ namespace SelmeDor.ViewModel
             Application.Current.Shutdown();
             App.Instance.taskbarIcon.Dispose();
             Log.CloseAndFlush();
-            var myapp = Process.GetCurrentProcess().MainModule.ModuleName;
-            var mname = System.IO.Path.GetFileNameWithoutExtension(myapp);
-            var process = Process.GetProcessesByName(mname);
-            if (process.Length > 0)
-            {
-                process[0].Kill();
-            }
+            // This instance ends itself, not another one of the same name.
+            Process.GetCurrentProcess().Kill();
         }
     }
 }

@@ -218,10 +218,10 @@ namespace SelmeDor.ViewModel
             {
                 var portNames = SerialPort.GetPortNames();
                 // GetPortNames returns an empty array when no ports exist, and the picker is then
-                // not opened.
+                // not opened; the user is told that there is no port.
                 if (portNames.Length == 0)
                 {
-                    MainViewModel.Instance.ShowToast(App.Instance.LangMap["SetSuccess"].ToString(), MainViewModel.ToastType.Info);
+                    MainViewModel.Instance.ShowToast(App.Instance.LangMap["NoComPort"].ToString(), MainViewModel.ToastType.Info);
                 }
                 else
                 {
