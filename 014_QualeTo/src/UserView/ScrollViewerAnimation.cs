@@ -16,6 +16,11 @@ namespace QualeTo.UserView
 
         double LastLocation = 0;
 
+        /// <summary>
+        /// The scroll animation that is running, or null once it has finished.
+        /// </summary>
+        DoubleAnimation running;
+
         public ScrollViewerAnimation()
         {
             this.TouchDown += TouchableScrollViewer_TouchDown;
@@ -30,6 +35,7 @@ namespace QualeTo.UserView
         private void TouchableScrollViewer_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
         {
             this.MouseMove -= TouchableScrollViewer_MouseMove;
+            vlist.Clear();
         }
 
         /// <summary>
@@ -59,6 +65,8 @@ namespace QualeTo.UserView
             // Velocity is the change between the last two drag samples. Samples 50 then 58 give 8,
             // so the fling lands 160 px further than LastLocation.
             double velocity = (vlist[vlist.Count - 1] - vlist[vlist.Count - 2]);
+            // The samples belong to this drag alone: a later release flings only after a new one.
+            vlist.Clear();
 
 
             double newLocation = LastLocation - velocity * 20;
@@ -122,9 +130,13 @@ namespace QualeTo.UserView
         {
             double verticalPos = e.Delta;
 
-            // LastLocation holds the last target set by the wheel or a mouse drag, not the live
-            // offset, so notches that come during a running animation add up. One 120-unit notch
-            // moves the target 240 px.
+            // During a running animation LastLocation holds its target, not the live offset, so
+            // notches add up. Otherwise the live offset is the start, as touch, the scroll bar or
+            // the keys may have moved it. One 120-unit notch moves the target 240 px.
+            if (running == null)
+            {
+                LastLocation = VerticalOffset;
+            }
             double newLocation = LastLocation - verticalPos * 2;
 
             ScrollToVerticalOffset(LastLocation);
@@ -158,6 +170,8 @@ namespace QualeTo.UserView
             verticalAnimation.From = VerticalOffset;
             verticalAnimation.To = ToValue;
             verticalAnimation.Duration = new Duration(TimeSpan.FromMilliseconds(800));
+            verticalAnimation.Completed += (s, e) => { if (running == verticalAnimation) running = null; };
+            running = verticalAnimation;
 
             this.BeginAnimation(ScrollViewerBehavior.VerticalOffsetProperty, verticalAnimation);
         }

@@ -69,15 +69,16 @@ namespace QualeTo.Util
         /// <param name="action"></param>
         public void StartAnima(FrameworkElement element, Animation animation, Action action = null)
         {
-            // This is stored before dispatch because the methods below are called without an
-            // action. Their null check then keeps this value rather than overwriting it.
+            // This is stored before dispatch because the storyboard methods below are called
+            // without an action. Their null check then keeps this value rather than overwriting it.
             completed = action;
             // An integer cast to this enum that matches no member begins nothing here.
             switch (animation)
             {
                 case Animation.None:
-                    // None receives no element and no callback, and begins no storyboard.
-                    this.None();
+                    // None receives no element and begins no storyboard; it runs the callback at
+                    // once.
+                    this.None(action);
                     break;
                 case Animation.NoneWithTime:
                     // This is a fade-in that keeps the 800 ms duration set inside NoneWithTime.
