@@ -49,7 +49,7 @@ namespace Jalrinia.Tests
         public void ReadTagPrintsTheSelectedTag()
         {
             LinkCom7();
-            var example = Start("003_ReadTag");
+            var example = Start("ReadTag");
             Assert.True(example.WaitFor("Press enter to exit."), example.Output);
             string output = Finish(example);
             var tag = StandIn.Tags[0];
@@ -65,7 +65,7 @@ namespace Jalrinia.Tests
         public void CwOnOffSwitchesTheCarrier()
         {
             LinkCom7();
-            var example = Start("007_CWOnOff");
+            var example = Start("CWOnOff");
             Assert.True(example.WaitFor("Press enter to exit."), example.Output);
             string output = Finish(example);
             Assert.Contains("CW On success", output);
@@ -76,7 +76,7 @@ namespace Jalrinia.Tests
         public void WriteTagWritesTheNewEpc()
         {
             LinkCom7();
-            var example = Start("010_WriteTag");
+            var example = Start("WriteTag");
             Assert.True(example.WaitFor("Press enter to exit."), example.Output);
             Assert.Contains("Write success", Finish(example));
 
@@ -92,7 +92,7 @@ namespace Jalrinia.Tests
         public void HeartbeatPrintsHeartbeatsUntilEnter()
         {
             LinkCom7();
-            var example = Start("011_Heartbeat");
+            var example = Start("Heartbeat");
             Assert.True(example.WaitFor("Heartbeat(Type = 1", 2), example.Output);
             example.Send("");
             Assert.True(example.WaitFor("Press enter to exit."), example.Output);
@@ -102,7 +102,7 @@ namespace Jalrinia.Tests
         [Fact]
         public void GpioOperationPrintsLevelsCountsFramesAndEvents()
         {
-            var example = Start("013_GPIOOperation", "127.0.0.1");
+            var example = Start("GPIOOperation", "127.0.0.1");
             Assert.True(example.WaitFor("Press enter to exit."), example.Output);
             standIn.Input("gpi 0 high");
             Assert.True(example.WaitFor("GpiEvent(No = 0, Event = RISE)"), example.Output);
@@ -119,7 +119,7 @@ namespace Jalrinia.Tests
         public void InlayReadPrintsUserMemory()
         {
             LinkCom7();
-            var example = Start("015_InlayRead");
+            var example = Start("InlayRead");
             Assert.True(example.WaitFor("Start success"), example.Output);
             foreach (var tag in StandIn.Tags)
             {

@@ -1,5 +1,5 @@
 // Stand-in for the Fleck package, which NuGet does not serve here: the WebSocket server members
-// that 016_SelmeDor calls, with the work handed on to WebSocketSharp-netstandard's server, which
+// that SelmeDor calls, with the work handed on to WebSocketSharp-netstandard's server, which
 // listens on a plain TCP socket.
 using System;
 using System.Net;

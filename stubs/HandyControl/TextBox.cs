@@ -1,5 +1,5 @@
 // Stand-in for the HandyControl package, which NuGet does not serve here: the one control that
-// 014_QualeTo uses from it, under its XML namespace. It is WPF's own text box.
+// QualeTo uses from it, under its XML namespace. It is WPF's own text box.
 using System.Windows.Markup;
 
 [assembly: XmlnsDefinition("https://handyorg.github.io/handycontrol", "HandyControl.Controls")]

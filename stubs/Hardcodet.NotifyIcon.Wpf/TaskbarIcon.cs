@@ -1,5 +1,5 @@
 // Stand-in for the Hardcodet.NotifyIcon.Wpf package, which NuGet does not serve here: the tray
-// icon members that 016_SelmeDor calls, with the work done by WinForms' NotifyIcon. A right click
+// icon members that SelmeDor calls, with the work done by WinForms' NotifyIcon. A right click
 // opens the WPF ContextMenu set on it, with its DataContext.
 using System;
 using System.Drawing;

@@ -1,4 +1,4 @@
-// Reader stand-in: plays the UHF RFID reader that the SDK (017_Jalrinia) and the examples drive,
+// Reader stand-in: plays the UHF RFID reader that the SDK (Jalrinia) and the examples drive,
 // a device this machine lacks. It is not the project's code and does not call it.
 //
 // It listens on port 5051 (every command) and 5052 (the extended board's commands 0x40 to 0x4C)
