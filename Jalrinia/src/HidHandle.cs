@@ -117,7 +117,7 @@ namespace Jalrinia
                         continue;
 
                     HIDD_ATTRIBUTES stAttributes;
-                    windowsApi.GETDeviceAttribute(_device, out stAttributes);
+                    windowsApi.GetDeviceAttribute(_device, out stAttributes);
                     if (stAttributes.VendorID == VID && stAttributes.ProductID == PID)
                     {
 
@@ -189,11 +189,6 @@ namespace Jalrinia
 
                 m_objHidDevice?.EndRead(ar);
 
-
-                byte[] values = new byte[buffer.Length - 1];
-                for (int i = 1; i < buffer.Length; i++)
-                    values[i - 1] = buffer[i];
-                var report = new Report(buffer[0], values);
 
                 // Byte 0 of each input report is the report ID and is dropped. With a 65-byte
                 // input report, the callback receives 64 bytes.

@@ -5,6 +5,7 @@ using System.Net.NetworkInformation;
 using System.Threading;
 using System.IO;
 using Jalrinia.Data;
+using Jalrinia.Data.Config;
 //==========================================================
 // 名稱：NetworkHandle
 // 功能描述：網絡操作類
@@ -53,13 +54,13 @@ namespace Jalrinia
         /// </summary>
         private readonly int bufferSize = 1024;
         /// <summary>
-        /// thread1
+        /// reads the main socket
         /// </summary>
-        private Thread thread1;
+        private Thread thread;
         /// <summary>
-        /// thread2
+        /// reads the extended board's socket
         /// </summary>
-        private Thread thread2;
+        private Thread threadEx;
         /// <summary>
         /// 構造函數
         /// </summary>
@@ -90,8 +91,8 @@ namespace Jalrinia
 
 
                 // Background threads, so that a program that ends without disconnecting can exit.
-                thread1 = new Thread(ReadData1) { IsBackground = true };
-                thread1.Start();
+                thread = new Thread(ReadData) { IsBackground = true };
+                thread.Start();
 
 
                 try
@@ -100,14 +101,14 @@ namespace Jalrinia
                     // instead of failing Connect.
                     socketEx.Connect(pointEx);
 
-                    thread2 = new Thread(ReadData2) { IsBackground = true };
-                    thread2.Start();
+                    threadEx = new Thread(ReadDataEx) { IsBackground = true };
+                    threadEx.Start();
 
                     // The probe goes out while IsConnected is still false and IsS100 is still
-                    // false. SendData therefore routes command 0x41 to the second port, and
-                    // ReadData2 turns the reply into a signal on the event instead of passing it
+                    // false. SendData therefore routes GET_EXTEND_GPIO to the second port, and
+                    // ReadDataEx turns the reply into a signal on the event instead of passing it
                     // to the callback.
-                    var info = new DataPacket((byte)0x41);
+                    var info = new DataPacket((byte)Cmd.GET_EXTEND_GPIO);
                     SendData(info.AryTranData);
 
                     // A reply within Timeout milliseconds, 1000 by default, means the second port
@@ -204,9 +205,9 @@ namespace Jalrinia
                 // Byte 4 holds the command code. Data shorter than 5 bytes throws here and marks
                 // the connection as lost.
                 var cmd = data[4];
-                // Commands 0x40 through 0x4C use port 5052 unless the device is S100; all others
-                // use port 5051.
-                if (!IsS100 && cmd >= 0x40 && cmd <= 0x4C)
+                // Commands 0x40 (SET_EXTEND_GPIO) through 0x4C (SET_EXTEND_GPI) use port 5052
+                // unless the device is S100; all others use port 5051.
+                if (!IsS100 && cmd >= (byte)Cmd.SET_EXTEND_GPIO && cmd <= (byte)Cmd.SET_EXTEND_GPI)
                 {
                     if (socketEx != null && socketEx.Connected)
                     {
@@ -285,7 +286,7 @@ namespace Jalrinia
         /// <summary>
         /// 讀取數據
         /// </summary>
-        private void ReadData1()
+        private void ReadData()
         {
             while (true)
             {
@@ -299,9 +300,9 @@ namespace Jalrinia
 
                     if (bytesRead > 0)
                     {
-                        var buffer1 = new byte[bytesRead];
-                        Buffer.BlockCopy(buffer, 0, buffer1, 0, bytesRead);
-                        action?.Invoke(buffer1);
+                        var data = new byte[bytesRead];
+                        Buffer.BlockCopy(buffer, 0, data, 0, bytesRead);
+                        action?.Invoke(data);
                     }
                     else
                     {
@@ -326,7 +327,7 @@ namespace Jalrinia
         /// <summary>
         /// 讀取數據
         /// </summary>
-        private void ReadData2()
+        private void ReadDataEx()
         {
             while (true)
             {
@@ -337,8 +338,8 @@ namespace Jalrinia
 
                     if (bytesRead > 0)
                     {
-                        var buffer1 = new byte[bytesRead];
-                        Buffer.BlockCopy(buffer, 0, buffer1, 0, bytesRead);
+                        var data = new byte[bytesRead];
+                        Buffer.BlockCopy(buffer, 0, data, 0, bytesRead);
                         // Before Connect finishes, data on this port can only be the probe reply.
                         // It is consumed to wake Connect and is not passed on.
                         if (!IsConnected)
@@ -346,7 +347,7 @@ namespace Jalrinia
                             @event.Set();
                             continue;
                         }
-                        action?.Invoke(buffer1);
+                        action?.Invoke(data);
                     }
                     else
                     {

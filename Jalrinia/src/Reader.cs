@@ -83,7 +83,7 @@ namespace Jalrinia
 
         public int SetWritePower(int power)
         {
-            var cmdData = new byte[] { 28, 0, 0, 0, 0 };
+            var cmdData = new byte[] { (byte)ModuleSettingType.TYPE_WRITE_POWER, 0, 0, 0, 0 };
             // Power is scaled by 100 before sending, so 30 goes out as 3000. Compare CwOn, PrbsOn
             // and StartSearchTag, which send power unscaled.
             Buffer.BlockCopy(Utils.Int32Tobytes(power * 100), 0, cmdData, 1, 4);
@@ -119,14 +119,14 @@ namespace Jalrinia
 
             var cmdData = new byte[5]
             {
-                25, 0, 0, 0, (byte)baud
+                (byte)ModuleSettingType.TYPE_BAUD, 0, 0, 0, (byte)baud
             };
             return process.ProcessCmd(Cmd.SET_MODULE_CONFIG, cmdData, false);
         }
 
         public int SetDutyCycle(int percent)
         {
-            var cmdData = new byte[5] { 18, 0, 0, 0, 0 };
+            var cmdData = new byte[5] { (byte)ModuleSettingType.TYPE_DUTY_CYCLE_TIME_PERT, 0, 0, 0, 0 };
             // No range check: percent is sent as given, in 4 bytes.
             Buffer.BlockCopy(Utils.Int32Tobytes(percent), 0, cmdData, 1, 4);
             return process.ProcessCmd(Cmd.SET_MODULE_CONFIG, cmdData, false);

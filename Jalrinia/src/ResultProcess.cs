@@ -1040,7 +1040,7 @@ namespace Jalrinia {
         /// frequency from the region's hop table.
         /// </summary>
         private void ExecLoop() {
-            int since = 0;
+            int rounds = 0;
             int[] aryFreq;
             // Only FCC and ETSI have their own tables; every other region, including custom, hops
             // over the CHN list.
@@ -1093,15 +1093,15 @@ namespace Jalrinia {
                     session = Session.S0;
                     target = Target.AB;
                 }
-                else if (since % 3 == 1) {
+                else if (rounds % 3 == 1) {
                     session = Session.S2;
                     target = Target.A;
                 }
-                else if (since % 3 == 2) {
+                else if (rounds % 3 == 2) {
                     session = Session.S2;
                     target = Target.B;
                 }
-                since++;
+                rounds++;
                 for (var node = AntLink.First; node != null; node = node.Next) {
                     CustomInventoryConfig config = new CustomInventoryConfig() {
                         AntId = node.Value.AntId,
@@ -1556,7 +1556,7 @@ namespace Jalrinia {
                             // successful reply is left in Responses, and the caller must dequeue
                             // it; otherwise the next command's Peek would see this stale packet.
                             if (!resp) {
-                                DataPacket response = Responses.Dequeue();
+                                Responses.Dequeue();
                             }
                             return ErrorCode.SUCCESS;
                         }
