@@ -18,7 +18,7 @@ namespace Connect
             }
             else
             {
-                Console.WriteLine(rec + "\t" + Jalrinia.Data.Config.ErrorCode.GetErrorMsg((int)rec));
+                Console.WriteLine(rec + "\t" + Jalrinia.Data.Config.ErrorCode.GetErrorMsg(rec));
             }
            
             Console.WriteLine("Press enter to exit.");

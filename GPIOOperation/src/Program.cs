@@ -14,7 +14,7 @@ namespace GPIOOperation
         {
             // Raw-traffic logging is set up before Connect, so bytes exchanged while connecting
             // can be logged too.
-            reader.SetOriginalDataCallback((args1) => Console.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + "\tSend:\t" + Utils.BytesToHexString(args1, 0, args1.Length)), (args2) => Console.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + "\tReceive:\t" + Utils.BytesToHexString(args2, 0, args2.Length)));
+            reader.SetOriginalDataCallback((sent) => Console.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + "\tSend:\t" + Utils.BytesToHexString(sent, 0, sent.Length)), (received) => Console.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + "\tReceive:\t" + Utils.BytesToHexString(received, 0, received.Length)));
             // Every call here returns 0 on success. Other codes can be turned into text with
             // ErrorCode.GetErrorMsg.
             int ret = reader.Connect(new NetworkHandle(args.Length > 0 ? args[0] : "10.1.15.125"));
@@ -57,7 +57,7 @@ namespace GPIOOperation
                 }
                 //读功率板信息
                 byte[] powerBoardInfo = null;
-                ret = reader.GetBoardInfoEx(0x00, out powerBoardInfo);
+                ret = reader.GetBoardInfoEx((byte)BoardSettingType.TYPE_GET_GPIO_NUM, out powerBoardInfo);
                 if (ret == 0)
                 {
                     // Byte 3 holds the GPI count and byte 2 the GPO count. The array is only read
