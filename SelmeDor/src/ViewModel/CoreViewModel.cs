@@ -182,7 +182,7 @@ namespace SelmeDor.ViewModel
             Response(32, ret);
         }
 
-        public void StartInventory2()
+        public void ConnectAndStartInventory()
         {
             int ret = -1;
             if (!mReader.IsConnected)
@@ -435,20 +435,20 @@ namespace SelmeDor.ViewModel
                         switch (regionInfo.region)
                         {
                             case "FCC":
-                                reg = 1;
+                                reg = (int)Jalrinia.Data.Config.Region.FREQ_FCC;
                                 break;
                             case "ETSI":
-                                reg = 2;
+                                reg = (int)Jalrinia.Data.Config.Region.FREQ_ETSI;
                                 break;
                             case "CHN":
                             case "CHN1":
-                                reg = 3;
+                                reg = (int)Jalrinia.Data.Config.Region.FREQ_CHN1;
                                 break;
                             case "CHN2":
-                                reg = 4;
+                                reg = (int)Jalrinia.Data.Config.Region.FREQ_CHN2;
                                 break;
                             case "JPN":
-                                reg = 5;
+                                reg = (int)Jalrinia.Data.Config.Region.FREQ_JPN;
                                 break;
                             default:
                                 int.TryParse(regionInfo.region, out reg);
@@ -463,7 +463,7 @@ namespace SelmeDor.ViewModel
                         StartInventory();
                         break;
                     case "34":
-                        StartInventory2();
+                        ConnectAndStartInventory();
                         break;
                     case "33":
                         StopInventory();
